@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using VELTATIA.TRS.Viewer.UserManagement.Interface;
+using VELTATIA.TRS.Viewer.UserManagement.Logic;
+
+namespace VELTATIA.TRS.Viewer.Plugin
+{
+	/// <summary>
+	/// The container that creates the class registered for an interface.
+	/// </summary>
+	public class DIContainerAccess
+	{
+		#region Class Members.
+
+		private static readonly DIContainerAccess _instance = new DIContainerAccess();
+
+		private readonly Dictionary<Type, Type> _registrations = new Dictionary<Type, Type>()
+		{
+			{ typeof(IUserGroupBusiness), typeof(UserGroupBusiness) }
+		};
+
+		#endregion
+
+		/// <summary>
+		/// Gets the container.
+		/// </summary>
+		public static DIContainerAccess Instance
+		{
+			get { return _instance; }
+		}
+
+		/// <summary>
+		/// Creates the class registered for <typeparamref name="T"/> with the given constructor arguments.
+		/// </summary>
+		/// <typeparam name="T">The interface.</typeparam>
+		/// <param name="args">The constructor arguments.</param>
+		/// <returns>The new instance.</returns>
+		public T Resolve<T>(List<object> args)
+		{
+			Type implementation;
+			if (!_registrations.TryGetValue(typeof(T), out implementation))
+			{
+				throw new InvalidOperationException("No class is registered for " + typeof(T).FullName + ".");
+			}
+
+			return (T)Activator.CreateInstance(implementation, args.ToArray());
+		}
+
+		/// <summary>
+		/// Creates the service without a transaction and runs a function on it.
+		/// </summary>
+		/// <typeparam name="TService">The interface of the service.</typeparam>
+		/// <typeparam name="TResult">The type of the result.</typeparam>
+		/// <param name="func">The function.</param>
+		/// <returns>The result of the function.</returns>
+		public TResult ResolveFunc<TService, TResult>(Func<TService, TResult> func)
+		{
+			return func(Resolve<TService>(new List<object>() { false }));
+		}
+	}
+}
