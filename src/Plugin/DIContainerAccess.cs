@@ -1,5 +1,11 @@
 using System;
 using System.Collections.Generic;
+using VELTATIA.TRS.Viewer.AuditTrail.Service;
+using VELTATIA.TRS.Viewer.AuditTrail.Service.Contract;
+using VELTATIA.TRS.Viewer.Dossier.DataAccess;
+using VELTATIA.TRS.Viewer.Dossier.DataAccess.Interface;
+using VELTATIA.TRS.Viewer.UserManagement.DataAccess;
+using VELTATIA.TRS.Viewer.UserManagement.DataAccess.Interface;
 using VELTATIA.TRS.Viewer.UserManagement.Interface;
 using VELTATIA.TRS.Viewer.UserManagement.Logic;
 
@@ -16,7 +22,11 @@ namespace VELTATIA.TRS.Viewer.Plugin
 
 		private readonly Dictionary<Type, Type> _registrations = new Dictionary<Type, Type>()
 		{
-			{ typeof(IUserGroupBusiness), typeof(UserGroupBusiness) }
+			{ typeof(IAclEntryDBAccess), typeof(AclEntryDBAccess) },
+			{ typeof(IUserGroupDBAccess), typeof(UserGroupDBAccess) },
+			{ typeof(IDossierDBAccess), typeof(DossierDBAccess) },
+			{ typeof(IUserGroupBusiness), typeof(UserGroupBusiness) },
+			{ typeof(IAuditTrailService), typeof(AuditTrailService) }
 		};
 
 		#endregion
