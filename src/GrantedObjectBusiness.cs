@@ -380,7 +380,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         {
             // The user's grants are loaded for product key 6 before they are resolved.
             var userAccesses = GetUserGrantedAccess(userKey, 6L, isCombined);
-            return HasAccessPrivilege(userAccesses, userKey, type, objectKey, privilege);
+            return HasAccessPrivilege(userAccesses, userKey, type, objectKey, privilege, isCombined);
         }
 
         /// <summary>
@@ -414,9 +414,9 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                 return false;
             }
 
-            // The privilege argument is not used in this check; any positive combined flag grants
-            // access.
-            return LoadViewerAccessPrivileges(result) > 0;
+            // The resolved flag must hold the privilege asked for.
+            var flag = LoadViewerAccessPrivileges(result);
+            return flag > 0 && PrivilegeHelper.LoadPrivileges(typeof(ViewerAccessPrivilege), flag).GetPrivilege(privilege);
         }
 
         /// <summary>
@@ -564,9 +564,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         public bool HasAccessRight(long userKey, ObjectType type, long objectKey, bool isCombined)
         {
             var accesses = GetUserGrantedAccess(userKey, 6L, isCombined);
-            // This calls the four-argument overload, which always resolves with isCombined set to
-            // true. The isCombined flag here only affects which entries are loaded.
-            return HasAccessRight(accesses, userKey, type, objectKey);
+            return HasAccessRight(accesses, userKey, type, objectKey, isCombined);
         }
 
         /// <summary>
@@ -1409,14 +1407,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             // current UserKey.
             foreach (var groupKey in GetListGroupKeys(targetAccess, moduleAccess.UserKey))
             {
-                // The same moduleAccess object is reused for each group, and its UserKey is
-                // overwritten on every pass. After the loop the caller's moduleAccess holds the
-                // last group key, not the user it came in with.
-                moduleAccess.UserKey = groupKey;
+                // Each group is resolved on a copy, so the caller's moduleAccess keeps its user.
+                var groupAccess = new ObjectAccess() { Key = moduleAccess.Key, ObjectKey = moduleAccess.ObjectKey, TypeCode = moduleAccess.TypeCode, UserKey = groupKey, ProductKey = moduleAccess.ProductKey, Privilege = moduleAccess.Privilege };
                 // GetModulePrivilege is called with its default isCombined of false, so each group
                 // is resolved on its own entries and parent inheritance without recursing into
                 // further groups.
-                privileges.Add(GetModulePrivilege(targetAccess, moduleAccess, dossier));
+                privileges.Add(GetModulePrivilege(targetAccess, groupAccess, dossier));
             }
 
             return privileges;

@@ -161,5 +161,15 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			Assert.True(_business.IsSupportModuleLevelPrivilege(ObjectType.MODULE_DOSSIER));
 			Assert.False(_business.IsSupportModuleLevelPrivilege(ObjectType.ARCHIVE_REPOSITORY));
 		}
+
+		[Fact]
+		public void HasAccessPrivilegeAnswersForThePrivilegeAskedFor()
+		{
+			var accesses = new List<ObjectAccess>() { Entry(ObjectType.ARCHIVE_REPOSITORY, 5, User, (long)ViewerAccessPrivilege.NODE_INFO) };
+
+			Assert.True(_business.HasAccessPrivilege(accesses, User, ObjectType.ARCHIVE_REPOSITORY, 5, ViewerAccessPrivilege.NODE_INFO));
+			Assert.False(_business.HasAccessPrivilege(accesses, User, ObjectType.ARCHIVE_REPOSITORY, 5, ViewerAccessPrivilege.NODE_ACCESS));
+			Assert.False(_business.HasAccessPrivilege(accesses, User, ObjectType.ARCHIVE_REPOSITORY, 6, ViewerAccessPrivilege.NODE_INFO));
+		}
 	}
 }

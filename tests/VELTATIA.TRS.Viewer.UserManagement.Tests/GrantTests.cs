@@ -89,5 +89,34 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			Assert.False(_grants.HasAccessRight(user, ObjectType.DOSEIRR, 300));
 			Assert.True(_grants.HasAccessPrivilege(user, ObjectType.DOSEIRR, 100, ViewerAccessPrivilege.NODE_INFO));
 		}
+
+		[Fact]
+		public void UncombinedChecksDoNotInheritFromTheAllRepositoriesGrant()
+		{
+			long user = AddViewerUser("rosa", "pw");
+			_grants.SaveViewerAccessPrivilege(ArchiveRepository.ALL.Key, ObjectType.ARCHIVE_REPOSITORY, user, Full);
+
+			Assert.True(_grants.HasAccessRight(user, ObjectType.ARCHIVE_REPOSITORY, 5, true));
+			Assert.Equal(-1, _grants.GetUserPrivilege(user, ObjectType.ARCHIVE_REPOSITORY, 5, false));
+			Assert.False(_grants.HasAccessRight(user, ObjectType.ARCHIVE_REPOSITORY, 5, false));
+			Assert.False(_grants.HasAccessPrivilege(user, ObjectType.ARCHIVE_REPOSITORY, 5, ViewerAccessPrivilege.NODE_INFO, false));
+		}
+
+		[Fact]
+		public void ACombinedModuleLookupLeavesTheModuleGrantWithTheUser()
+		{
+			long user = AddViewerUser("sam", "pw");
+			long group = AddGroup("Team", user);
+			long typeKey = DossierType.GetCombinedKeyFromName("Clinical", 5);
+			_grants.SaveViewerAccessPrivilege(typeKey, ObjectType.DOSSIER_TYPE, group, Full);
+			ObjectAccess moduleAccess = Entry(ObjectType.MODULE_DOSSIER_TYPE, typeKey, user, 0);
+
+			_grants.GetModulePrivilege(_grants.GetUserGrantedAccess(user, 6, true), moduleAccess, null, true);
+			_grants.SaveViewerGrantedAccess(Entry(ObjectType.DOSSIER_TYPE, typeKey, user, Full), moduleAccess,
+				new ModulePrivilege() { Privilege = Privilege.FULL_ACCESS, M1 = true });
+
+			Assert.NotNull(_grants.GetUserAccess(user, typeKey, ObjectType.MODULE_DOSSIER_TYPE, 6));
+			Assert.Null(_grants.GetUserAccess(group, typeKey, ObjectType.MODULE_DOSSIER_TYPE, 6));
+		}
 	}
 }
