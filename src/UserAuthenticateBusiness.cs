@@ -152,7 +152,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 				if (isEncrypt)
 				{
 					DesEncode pwdEncode = new DesEncode(password, true, user.Name);
-					string decryptPwd = pwdEncode.DecryptValue;
+					password = pwdEncode.DecryptValue;
 				}
 
 				//check the password of window user.
