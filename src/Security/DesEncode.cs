@@ -64,7 +64,7 @@ namespace VELTATIA.TRS.Common.Security.Cryptography
 			byte[] hash;
 			using (MD5 md5 = MD5.Create())
 			{
-				hash = md5.ComputeHash(Encoding.UTF8.GetBytes(_key ?? string.Empty));
+				hash = md5.ComputeHash(Encoding.UTF8.GetBytes(_key));
 			}
 
 			using (DES des = DES.Create())
