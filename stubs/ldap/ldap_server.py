@@ -5,7 +5,8 @@ A small LDAP server on 127.0.0.1 port 389 (or the port given as the first argume
 accounts are the lines "domain\\name password" of accounts.txt beside it. It answers a simple
 bind with success only for a listed account with its right password, invalidCredentials
 otherwise; a search with the entry whose sAMAccountName the filter names, if any, then
-searchResultDone; an unbind by closing. Any other request gets unwillingToPerform.
+searchResultDone; an unbind with nothing, leaving the close to the client. Any other request
+gets unwillingToPerform.
 """
 import os
 import socketserver
@@ -127,7 +128,8 @@ class LdapHandler(socketserver.StreamRequestHandler):
                         self.reply(message_id, encode(SEARCH_RESULT_ENTRY, text("CN=%s,DC=%s" % (name, domain)) + encode(0x30, attributes)))
                 self.reply(message_id, result(SEARCH_RESULT_DONE, SUCCESS))
             elif operation == UNBIND_REQUEST:
-                return
+                # The client closes the connection itself; closing it here first races with its own close.
+                continue
             elif operation in OTHER_RESPONSES:
                 self.reply(message_id, result(OTHER_RESPONSES[operation], UNWILLING_TO_PERFORM))
 

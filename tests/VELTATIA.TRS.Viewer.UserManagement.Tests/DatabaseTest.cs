@@ -10,11 +10,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using Xunit;
 
 	/// <summary>
-	/// A test on a fresh database: the file that App.config names is deleted before each test.
+	/// A test on a fresh database: the library's default database file is deleted before each test.
 	/// </summary>
 	public abstract class DatabaseTest
 	{
-		protected const string DatabaseFile = "usermanagement-tests.db";
+		protected const string DatabaseFile = "viewer.db";
 
 		protected readonly UserGroupBusiness _userGroups = new UserGroupBusiness(new UserGroupDBAccess(false));
 

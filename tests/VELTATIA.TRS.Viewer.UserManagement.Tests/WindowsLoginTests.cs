@@ -21,7 +21,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 
 		public LdapStubFixture()
 		{
-			string folder = AppDomain.CurrentDomain.BaseDirectory;
+			string folder = Path.GetDirectoryName(typeof(LdapStubFixture).Assembly.Location);
 			while (!Directory.Exists(Path.Combine(folder, "stubs")))
 			{
 				folder = Path.GetDirectoryName(folder);
