@@ -10,17 +10,11 @@ namespace VELTATIA.TRS.Viewer.Plugin
 	public abstract class BaseBusiness
 	{
 		/// <summary>
-		/// The user the business works for; null when none is given.
-		/// </summary>
-		protected readonly TrsVwrUser _currentUser;
-
-		/// <summary>
 		/// Initializes a new instance of the <see cref="BaseBusiness"/> class.
 		/// </summary>
-		/// <param name="currentUser">The user the business works for.</param>
+		/// <param name="currentUser">The user the business works for; null when none is given.</param>
 		protected BaseBusiness(TrsVwrUser currentUser)
 		{
-			_currentUser = currentUser;
 		}
 
 		/// <summary>
