@@ -1222,8 +1222,6 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                     }
                     else if (connectionKey > 0)
                     {
-                        // Key is set as well as ObjectKey, because the connection-level lookup
-                        // searches the node grants by Key.
                         var objectAccess = new ObjectAccess()
                         {
                             Key = connectionKey,
@@ -1268,20 +1266,18 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         /// <returns><see cref="ModulePrivilege" /></returns>
         private ModulePrivilege GetModulePrivilegeForConnectionLevel(List<ObjectAccess> userAccesses, ObjectAccess moduleAccess, bool isCombined)
         {
-            // The node grants are looked up by moduleAccess.Key and the module entry by ObjectKey,
-            // so callers set both to the same key.
             var result = new ModulePrivilege() { key = -1, Privilege = Entity.Privilege.PARENT_INHERIT };
             var targetAccess = new List<ObjectAccess>();
 
             if (isCombined)
             {
-                targetAccess.AddRange(GetConnectionPrivilege(userAccesses, moduleAccess.Key, moduleAccess.UserKey, isCombined));
+                targetAccess.AddRange(GetConnectionPrivilege(userAccesses, moduleAccess.ObjectKey, moduleAccess.UserKey, isCombined));
             }
             else
             {
                 // Without combining, only the user's own connection entry counts, falling back to
                 // the user's all-repositories entry.
-                var uncombinedObject = GetEctdConnectionPrivilegeUncombined(userAccesses, moduleAccess.Key, moduleAccess.UserKey);
+                var uncombinedObject = GetEctdConnectionPrivilegeUncombined(userAccesses, moduleAccess.ObjectKey, moduleAccess.UserKey);
                 if (uncombinedObject != null)
                 {
                     targetAccess.Add(uncombinedObject);
@@ -1342,13 +1338,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 
             if (isCombined)
             {
-                // Node grants are looked up by moduleAccess.Key, so Key must hold the repository
-                // key, not an ACL entry key.
-                targetAccess.AddRange(GetRepositoryPrivilege(userAccesses, moduleAccess.Key, moduleAccess.UserKey, isCombined));
+                targetAccess.AddRange(GetRepositoryPrivilege(userAccesses, moduleAccess.ObjectKey, moduleAccess.UserKey, isCombined));
             }
             else
             {
-                var uncombinedObject = GetRepositoryPrivilegeUncombined(userAccesses, moduleAccess.Key, moduleAccess.UserKey);
+                var uncombinedObject = GetRepositoryPrivilegeUncombined(userAccesses, moduleAccess.ObjectKey, moduleAccess.UserKey);
                 if (uncombinedObject != null)
                 {
                     targetAccess.Add(uncombinedObject);

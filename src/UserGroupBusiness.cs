@@ -258,10 +258,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 			{
 				if (!_dbAccess.RemoveUserFromGroup(groupKey, userID))
 				{
-					_dbAccess.HandleTransaction();
+					_dbAccess.Rollback();
 					return false;
 				}
 			}
+			_dbAccess.HandleTransaction();
 			return true;
 		}
 

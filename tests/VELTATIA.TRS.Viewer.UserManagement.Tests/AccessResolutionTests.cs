@@ -111,18 +111,18 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 				Entry(ObjectType.CONNECTION, 8, User, Full)
 			};
 
-			ModulePrivilege repository = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0, 5));
+			ModulePrivilege repository = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0));
 			Assert.Equal(Privilege.FULL_ACCESS, repository.Privilege);
 			Assert.Equal(new[] { true, false, true, false, false }, new[] { repository.M1, repository.M2, repository.M3, repository.M4, repository.M5 });
 			Assert.Equal(31, repository.key);
 
 			// No module entry of its own: full node access grants every module.
-			ModulePrivilege connection = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_CONNECTION, 8, User, 0, 8));
+			ModulePrivilege connection = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_CONNECTION, 8, User, 0));
 			Assert.True(connection.M1 && connection.M5);
 
 			// A node-level denial denies every module.
 			accesses[0].Privilege = 0;
-			Assert.Equal(Privilege.NO_ACCESS, _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0, 5)).Privilege);
+			Assert.Equal(Privilege.NO_ACCESS, _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0)).Privilege);
 		}
 
 		[Fact]
@@ -156,7 +156,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 				Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, flag)
 			};
 
-			ModulePrivilege read = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0, 5));
+			ModulePrivilege read = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, User, 0));
 			Assert.Equal(new[] { true, false, false, false, true }, new[] { read.M1, read.M2, read.M3, read.M4, read.M5 });
 			Assert.True(_business.IsSupportModuleLevelPrivilege(ObjectType.MODULE_DOSSIER));
 			Assert.False(_business.IsSupportModuleLevelPrivilege(ObjectType.ARCHIVE_REPOSITORY));

@@ -63,7 +63,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 				Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, user, 0), modules));
 
 			List<ObjectAccess> accesses = _grants.GetUserGrantedAccess(user, 6, false);
-			ModulePrivilege read = _grants.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, user, 0, 5));
+			ModulePrivilege read = _grants.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, user, 0));
 			Assert.Equal(new[] { false, true, true, false, false }, new[] { read.M1, read.M2, read.M3, read.M4, read.M5 });
 
 			// Anything but FULL_ACCESS at module level deletes the stored module entry.
@@ -71,6 +71,19 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			Assert.True(_grants.SaveViewerGrantedAccess(Entry(ObjectType.ARCHIVE_REPOSITORY, 5, user, Full), moduleEntry,
 				new ModulePrivilege() { Privilege = Privilege.PARENT_INHERIT }));
 			Assert.Single(_grants.GetUserGrantedAccess(user, 6, false));
+		}
+
+		[Fact]
+		public void ADossierTypeWithNoModuleEntryInheritsItsRepositorysModuleEntry()
+		{
+			long user = AddViewerUser("tina", "pw");
+			Assert.True(_grants.SaveViewerGrantedAccess(Entry(ObjectType.ARCHIVE_REPOSITORY, 542, user, Full),
+				Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 542, user, 0), new ModulePrivilege() { Privilege = Privilege.FULL_ACCESS, M2 = true }));
+
+			ModulePrivilege inherited = _grants.GetModulePrivilege(_grants.GetUserGrantedAccess(user, 6, false),
+				Entry(ObjectType.MODULE_DOSSIER_TYPE, DossierType.GetCombinedKeyFromName("Clinical", 542), user, 0));
+			Assert.Equal(Privilege.FULL_ACCESS, inherited.Privilege);
+			Assert.Equal(new[] { false, true, false, false, false }, new[] { inherited.M1, inherited.M2, inherited.M3, inherited.M4, inherited.M5 });
 		}
 
 		[Fact]

@@ -87,6 +87,21 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 		}
 
 		[Fact]
+		public void ATransactionalRemoveUserFromGroupRollsBackOnFailureAndCommitsOnSuccess()
+		{
+			long first = AddViewerUser("erin", "pw");
+			long second = AddViewerUser("finn", "pw");
+			long group = AddGroup("Auditors", first, second);
+			var business = new UserGroupBusiness(new UserGroupDBAccess(true));
+
+			Assert.False(business.RemoveUserFromGroup(group, new List<long>() { first, 9999 }));
+			Assert.Equal(2, _userGroups.GetUserofGroup(group).Count);
+
+			Assert.True(business.RemoveUserFromGroup(group, new List<long>() { first }));
+			Assert.Equal(second, _userGroups.GetUserofGroup(group).Single().ID);
+		}
+
+		[Fact]
 		public void ActiveUsersAndGroups()
 		{
 			long active = AddViewerUser("erin", "pw");
