@@ -84,14 +84,14 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 		{
 			return (int)Insert("INSERT INTO user_group (type, name, domain, password, user_type, is_activated) SELECT @p0, @p1, @p2, @p3, @p4, @p5 " +
 				"WHERE NOT EXISTS (SELECT 1 FROM user_group u WHERE u.type = @p0 AND u.is_deleted = 0 AND lower(" + FullName + ") = lower(@p6))",
-				UserCode, user.Name, user.Domain ?? string.Empty, user.Password, (long)user.UserType, user.IsActivated ? 1 : 0, user.FullName);
+				UserCode, user.Name, user.Domain, user.Password, (long)user.UserType, user.IsActivated ? 1 : 0, user.FullName);
 		}
 
 		/// <inheritdoc/>
 		public int UpdateTrsVwrUser(TrsVwrUser user)
 		{
 			return ExecuteNonQuery("UPDATE user_group SET name = @p2, domain = @p3, password = @p4, user_type = @p5, is_activated = @p6 WHERE id = @p0 AND type = @p1",
-				user.ID, UserCode, user.Name, user.Domain ?? string.Empty, user.Password, (long)user.UserType, user.IsActivated ? 1 : 0);
+				user.ID, UserCode, user.Name, user.Domain, user.Password, (long)user.UserType, user.IsActivated ? 1 : 0);
 		}
 
 		/// <inheritdoc/>

@@ -20,11 +20,8 @@ namespace VELTATIA.TRS.Viewer.DmsUtility
 		/// <returns>The credential; null when none is cached.</returns>
 		public static DmsCredential GetDmsCredentialFromCache(string userName)
 		{
-			lock (_credentialCache)
-			{
-				DmsCredential credential;
-				return _credentialCache.TryGetValue(userName, out credential) ? credential : null;
-			}
+			DmsCredential credential;
+			return _credentialCache.TryGetValue(userName, out credential) ? credential : null;
 		}
 
 		/// <summary>
@@ -39,10 +36,7 @@ namespace VELTATIA.TRS.Viewer.DmsUtility
 			DmsCredential credential = new DmsCredential() { UserName = userName, DmsMappings = dmsMappings };
 			if (isCheckingCache)
 			{
-				lock (_credentialCache)
-				{
-					_credentialCache[userName] = credential;
-				}
+				_credentialCache[userName] = credential;
 			}
 
 			return credential;

@@ -6,7 +6,8 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Entity
 	public class ModulePrivilege
 	{
 		/// <summary>
-		/// Gets or sets the key of the stored module entry; -1 when there is none.
+		/// Gets or sets the key of the stored module entry. With none, it is -1 at dossier type, dossier and
+		/// submission level and 0 at repository and connection level.
 		/// </summary>
 		public long key { get; set; }
 

@@ -47,13 +47,7 @@ namespace VELTATIA.TRS.Viewer.Plugin
 		/// <returns>The new instance.</returns>
 		public T Resolve<T>(List<object> args)
 		{
-			Type implementation;
-			if (!_registrations.TryGetValue(typeof(T), out implementation))
-			{
-				throw new InvalidOperationException("No class is registered for " + typeof(T).FullName + ".");
-			}
-
-			return (T)Activator.CreateInstance(implementation, args.ToArray());
+			return (T)Activator.CreateInstance(_registrations[typeof(T)], args.ToArray());
 		}
 
 		/// <summary>
