@@ -15,9 +15,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 	{
 		#region Class Members.
 
-		private const string UserColumns = "u.id, u.name, u.domain, u.password, u.user_type, u.is_activated";
-
 		private const string GroupColumns = "u.id, u.name, u.is_activated";
+
+		private const string UserColumns = GroupColumns + ", u.domain, u.password, u.user_type";
+
+		private const string PreferenceColumns = "SELECT id, user_key, config_name, config_value FROM user_preference ";
 
 		private const string FullName = "CASE WHEN u.domain = '' THEN u.name ELSE u.domain || '\\' || u.name END";
 
@@ -59,9 +61,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 		public IUserGroup GetUserGroup(long userKey)
 		{
 			return Query("SELECT " + UserColumns + ", u.type FROM user_group u WHERE u.id = @p0 AND u.is_deleted = 0",
-				record => record.GetInt64(6) == GroupCode
-					? new TrsVwrGroup() { ID = record.GetInt64(0), Name = record.GetString(1), IsActivated = record.GetInt64(5) != 0 }
-					: (IUserGroup)ReadUser(record),
+				record => record.GetInt64(6) == GroupCode ? ReadGroup(record) : (IUserGroup)ReadUser(record),
 				userKey).FirstOrDefault();
 		}
 
@@ -216,14 +216,14 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 		/// <inheritdoc/>
 		public UserPreference GetUserPreference(long userKey, string configName)
 		{
-			return Query("SELECT id, user_key, config_name, config_value FROM user_preference WHERE user_key = @p0 AND config_name = @p1",
+			return Query(PreferenceColumns + "WHERE user_key = @p0 AND config_name = @p1",
 				ReadPreference, userKey, configName).FirstOrDefault();
 		}
 
 		/// <inheritdoc/>
 		public List<UserPreference> GetUserPreferences(long userKey)
 		{
-			return Query("SELECT id, user_key, config_name, config_value FROM user_preference WHERE user_key = @p0", ReadPreference, userKey);
+			return Query(PreferenceColumns + "WHERE user_key = @p0", ReadPreference, userKey);
 		}
 
 		/// <inheritdoc/>
@@ -257,10 +257,10 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 			{
 				ID = record.GetInt64(0),
 				Name = record.GetString(1),
-				Domain = record.GetString(2),
-				Password = record[3] as string,
-				UserType = (UserType)record.GetInt64(4),
-				IsActivated = record.GetInt64(5) != 0
+				IsActivated = record.GetInt64(2) != 0,
+				Domain = record.GetString(3),
+				Password = record[4] as string,
+				UserType = (UserType)record.GetInt64(5)
 			};
 		}
 
