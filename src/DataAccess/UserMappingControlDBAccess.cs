@@ -41,6 +41,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.DataAccess
 			return Query(MappingColumns + "WHERE user_key = @p0 AND dms = @p1", ReadMapping, userKey, dmsDriver);
 		}
 
+		/// <inheritdoc/>
 		public UserMapping GetUserMappingbyKey(long key)
 		{
 			return Query(MappingColumns + "WHERE id = @p0", ReadMapping, key).FirstOrDefault();
