@@ -215,11 +215,9 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 					_dbAccess.Rollback();
 					throw;
 				}
-				finally
-				{
-					_dbAccess.HandleTransaction();
-				}
 			}
+
+			_dbAccess.HandleTransaction();
 
 			return true;
 		}

@@ -73,13 +73,15 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 		}
 
 		[Fact]
-		public void AFailingAddGroup2UserRollsBackTheAddsBeforeIt()
+		public void AFailingAddGroup2UserOrAddUser2GroupRollsBackTheAddsBeforeIt()
 		{
 			long user = AddViewerUser("dave", "pw");
 			long group = AddGroup("Editors");
 			var business = new UserGroupBusiness(new UserGroupDBAccess(true));
 
 			Assert.False(business.AddGroup2User(user, new List<long>() { group, 9999 }));
+			Assert.Empty(_userGroups.GetGroupofUser(user));
+			Assert.False(business.AddUser2Group(group, new List<long>() { user, 9999 }));
 			Assert.Empty(_userGroups.GetGroupofUser(user));
 
 			Assert.True(business.AddGroup2User(user, new List<long>() { group }));
