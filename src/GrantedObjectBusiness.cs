@@ -1079,12 +1079,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             long userPrivileges = LoadViewerAccessPrivileges(itemOfObjectAccesses);
             Entity.Privilege privilege = GetViewerAccessPrivilege(userPrivileges, false);
             // This reads dossier.Repository.Key directly, so a dossier passed in here must have a
-            // repository. When no module entry exists for that repository, the first module
-            // repository entry of any key is used instead.
-            ObjectAccess parentAccess = dossier != null ? userAccesses.FirstOrDefault(item => item.ObjectKey == dossier.Repository.Key && item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY) : userAccesses.FirstOrDefault(item => item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY);
+            // repository. When the user has no module entry for that repository, the user's first
+            // module repository entry of any key is used instead.
+            ObjectAccess parentAccess = dossier != null ? userAccesses.FirstOrDefault(item => item.ObjectKey == dossier.Repository.Key && item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY && item.UserKey == moduleAccess.UserKey) : userAccesses.FirstOrDefault(item => item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY && item.UserKey == moduleAccess.UserKey);
             if (parentAccess == null)
             {
-                parentAccess = userAccesses.FirstOrDefault(item => item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY);
+                parentAccess = userAccesses.FirstOrDefault(item => item.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY && item.UserKey == moduleAccess.UserKey);
             }
 
             switch (privilege)

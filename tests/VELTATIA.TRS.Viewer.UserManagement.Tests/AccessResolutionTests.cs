@@ -147,6 +147,25 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 		}
 
 		[Fact]
+		public void ADossierTypeInheritsNoOtherUsersRepositoryModuleEntry()
+		{
+			long typeKey = DossierType.GetCombinedKeyFromName("Clinical", 5);
+			var dossier = new Dossier() { DossierKey = 100, DossierType = "Clinical", Repository = new ArchiveRepository() { Key = 5 } };
+			var accesses = new List<ObjectAccess>()
+			{
+				Entry(ObjectType.ARCHIVE_REPOSITORY, 5, Group, Full),
+				Entry(ObjectType.MODULE_ARCHIVE_REPOSITORY, 5, Group, (long)ModuleAccessPrivilege.MODULE_ACCESS_4),
+				Entry(ObjectType.DOSSIER_TYPE, typeKey, User, Full)
+			};
+
+			// The user has no module entry at any level: full node access grants every module.
+			ModulePrivilege type = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_DOSSIER_TYPE, typeKey, User, 0));
+			Assert.True(type.M1 && type.M4);
+			ModulePrivilege inDossier = _business.GetModulePrivilege(accesses, Entry(ObjectType.MODULE_DOSSIER, 100, User, 0), dossier);
+			Assert.True(inDossier.M1 && inDossier.M4);
+		}
+
+		[Fact]
 		public void ConvertModulePrivilegePacksTheFlagsThatAStoredEntryIsReadBackFrom()
 		{
 			long flag = _business.ConvertModulePrivilege(new ModulePrivilege() { M1 = true, M5 = true });
