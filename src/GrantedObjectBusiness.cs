@@ -128,11 +128,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                     return GetConnectionPrivilege(userAccesses, objectKey, userKey, isCombined);
                 case ObjectType.DOSSIER_TYPE:
                     return GetDossierTypePrivilege(userAccesses, objectKey, userKey, isCombined, parentRepositoryKey);
-                case ObjectType.EDTCTD_DOSSIER_TYPE:
+                case ObjectType.ECTD_DOSSIER_TYPE:
                     return GetEctdDossierTypePrivilege(userAccesses, objectKey, userKey, isCombined, parentRepositoryKey);
                 // Real dossiers and virtual dossier folders share one lookup, which matches
                 // entries of either type.
-                case ObjectType.DOSEIRR:
+                case ObjectType.DOSSIER:
                 case ObjectType.VIRTUAL_DOSSIER_FOLDER:
                     return GetDossierPrivilege(userAccesses, objectKey, userKey, isCombined);
                 case ObjectType.TMF_VIEW:
@@ -274,7 +274,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                         dossier = GetDossierManagerBusiness().GetEctdApplicationByKey(submission.DossierKey);
                     }
                 }
-                else if (objectAccess.Type == ObjectType.DOSEIRR)
+                else if (objectAccess.Type == ObjectType.DOSSIER)
                 {
                     dossier = GetDossierManagerBusiness().GetEctdApplicationByKey(objectAccess.ObjectKey);
                 }
@@ -684,7 +684,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         /// <returns>List of <see cref="ObjectAccess" /></returns>
         private List<ObjectAccess> GetEctdDossierTypePrivilege(List<ObjectAccess> userAccesses, long key, long userKey, bool isCombined, long repoKey, string dossierType = "")
         {
-            var result = userAccesses.Where(access => access.Type == ObjectType.EDTCTD_DOSSIER_TYPE && access.ObjectKey == key && access.UserKey == userKey).ToList();
+            var result = userAccesses.Where(access => access.Type == ObjectType.ECTD_DOSSIER_TYPE && access.ObjectKey == key && access.UserKey == userKey).ToList();
             if (isCombined)
             {
                 if (result.Count == 0)
@@ -716,7 +716,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         /// <returns>List of <see cref="ObjectAccess" /></returns>
         private List<ObjectAccess> GetDossierPrivilege(List<ObjectAccess> userAccesses, long key, long userKey, bool isCombined)
         {
-            var result = userAccesses.Where(access => (access.Type == ObjectType.DOSEIRR ||
+            var result = userAccesses.Where(access => (access.Type == ObjectType.DOSSIER ||
                                                        access.Type == ObjectType.VIRTUAL_DOSSIER_FOLDER) &&
                                                       (access.ObjectKey == key && access.UserKey == userKey)).ToList();
             if (isCombined)
@@ -845,8 +845,8 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                 if (result.Count == 0)
                 {
                     // A submission without its own entry inherits from its dossier, always looked
-                    // up as DOSEIRR.
-                    result.AddRange(GetDossierPrivilege(userAccesses.Where(access => access.UserKey == userKey).ToList(), dossier, ObjectType.DOSEIRR, userKey, isCombined));
+                    // up as DOSSIER.
+                    result.AddRange(GetDossierPrivilege(userAccesses.Where(access => access.UserKey == userKey).ToList(), dossier, ObjectType.DOSSIER, userKey, isCombined));
                 }
 
                 foreach (var groupKey in GetListGroupKeys(userAccesses, userKey))
@@ -1736,7 +1736,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         {
             // A dossier without a direct entry inherits from its dossier type when it has a
             // repository, otherwise from its connection. With neither, null is returned.
-            var result = userAccesses.Where(access => access.Type == ObjectType.DOSEIRR && access.ObjectKey == dossier.DossierKey && access.UserKey == userGroupKey).FirstOrDefault();
+            var result = userAccesses.Where(access => access.Type == ObjectType.DOSSIER && access.ObjectKey == dossier.DossierKey && access.UserKey == userGroupKey).FirstOrDefault();
 
             if (result == null)
             {
@@ -1817,7 +1817,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             if (dossierTypeKey > 0)
             {
                 // Both ordinary and eCTD dossier type entries match the same key.
-                result = userAccesses.Where(access => (access.Type == ObjectType.DOSSIER_TYPE || access.Type == ObjectType.EDTCTD_DOSSIER_TYPE) && (access.ObjectKey == dossierTypeKey && access.UserKey == userGroupKey)).FirstOrDefault();
+                result = userAccesses.Where(access => (access.Type == ObjectType.DOSSIER_TYPE || access.Type == ObjectType.ECTD_DOSSIER_TYPE) && (access.ObjectKey == dossierTypeKey && access.UserKey == userGroupKey)).FirstOrDefault();
                 if (result == null)
                 {
                     // The repository key is derived from the combined type key so the chain can
@@ -1892,12 +1892,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             switch (type)
             {
                 case ObjectType.DOSSIER_TYPE:
-                case ObjectType.DOSEIRR:
+                case ObjectType.DOSSIER:
                 case ObjectType.SUBMISSION:
                 case ObjectType.MODULE_DOSSIER_TYPE:
                 case ObjectType.MODULE_DOSSIER:
                 case ObjectType.MODULE_SUBMISSION:
-                case ObjectType.EDTCTD_DOSSIER_TYPE:
+                case ObjectType.ECTD_DOSSIER_TYPE:
                     return true;
                 default:
                     return false;

@@ -15,10 +15,10 @@ namespace VELTATIA.TRS.Viewer.Entity
 		DOSSIER_TYPE = 3,
 
 		/// <summary>An eCTD dossier type under a connection.</summary>
-		EDTCTD_DOSSIER_TYPE = 4,
+		ECTD_DOSSIER_TYPE = 4,
 
 		/// <summary>A dossier.</summary>
-		DOSEIRR = 5,
+		DOSSIER = 5,
 
 		/// <summary>A virtual dossier folder.</summary>
 		VIRTUAL_DOSSIER_FOLDER = 6,

@@ -32,9 +32,9 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			long typeKey = DossierType.GetCombinedKeyFromName("Clinical", 5);
 
 			Assert.Equal(Full, _business.LoadViewerAccessPrivileges(_business.FindUserGrantedAccess(accesses, ObjectType.DOSSIER_TYPE, typeKey, User, true, 5)));
-			Assert.True(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSEIRR, true));
+			Assert.True(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSSIER, true));
 			Assert.True(_business.HasAccessRight(accesses, User, dossier, new Submission() { SubmissionKey = 7, DossierKey = 100 }, true));
-			Assert.False(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSEIRR, false));
+			Assert.False(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSSIER, false));
 			Assert.False(_business.HasAccessRight(accesses, User, ObjectType.ARCHIVE_REPOSITORY, 6, true));
 		}
 
@@ -44,8 +44,8 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			var accesses = new List<ObjectAccess>() { Entry(ObjectType.CONNECTION, 8, User, Full) };
 			var dossier = new Dossier() { DossierKey = 100, DossierType = "eCTD", Connection = new Connection() { Key = 8 } };
 
-			Assert.True(_business.HasAccessRight(accesses, User, ObjectType.EDTCTD_DOSSIER_TYPE, DossierType.GetCombinedKeyFromName("eCTD", 8), true));
-			Assert.True(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSEIRR, true));
+			Assert.True(_business.HasAccessRight(accesses, User, ObjectType.ECTD_DOSSIER_TYPE, DossierType.GetCombinedKeyFromName("eCTD", 8), true));
+			Assert.True(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSSIER, true));
 		}
 
 		[Fact]
@@ -70,7 +70,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			var dossier = new Dossier() { DossierKey = 100, DossierType = "Clinical", Repository = new ArchiveRepository() { Key = 5 } };
 
 			Assert.False(_business.HasAccessRight(accesses, User, ObjectType.DOSSIER_TYPE, typeKey, true));
-			Assert.False(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSEIRR, true));
+			Assert.False(_business.HasAccessRight(accesses, User, dossier, ObjectType.DOSSIER, true));
 		}
 
 		[Fact]

@@ -96,11 +96,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 			_grants.SaveViewerAccessPrivilege(DossierType.GetCombinedKeyFromName("Clinical", 5), ObjectType.DOSSIER_TYPE, group, Full);
 			_grants.SaveViewerAccessPrivilege(8, ObjectType.CONNECTION, user, Full);
 
-			Assert.True(_grants.HasAccessRight(user, ObjectType.DOSEIRR, 100, true));
-			Assert.Equal(Full, _grants.GetUserPrivilege(user, ObjectType.DOSEIRR, 100, true));
-			Assert.True(_grants.HasAccessRight(user, ObjectType.DOSEIRR, 200));
-			Assert.False(_grants.HasAccessRight(user, ObjectType.DOSEIRR, 300));
-			Assert.True(_grants.HasAccessPrivilege(user, ObjectType.DOSEIRR, 100, ViewerAccessPrivilege.NODE_INFO));
+			Assert.True(_grants.HasAccessRight(user, ObjectType.DOSSIER, 100, true));
+			Assert.Equal(Full, _grants.GetUserPrivilege(user, ObjectType.DOSSIER, 100, true));
+			Assert.True(_grants.HasAccessRight(user, ObjectType.DOSSIER, 200));
+			Assert.False(_grants.HasAccessRight(user, ObjectType.DOSSIER, 300));
+			Assert.True(_grants.HasAccessPrivilege(user, ObjectType.DOSSIER, 100, ViewerAccessPrivilege.NODE_INFO));
 		}
 
 		[Fact]
