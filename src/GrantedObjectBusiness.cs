@@ -345,8 +345,6 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         /// <returns> True or False</returns>
         public bool SaveViewerGrantedAccesses(List<ObjectAccess> objectAccesses)
         {
-            var returnResult = true;
-
             ExecuteActionWithoutDbTransaction<IAclEntryDBAccess>(db =>
             {
                 objectAccesses.ForEach(item =>
@@ -364,7 +362,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             });
 
             // The result is always true; the per-item Execute calls return nothing here.
-            return returnResult;
+            return true;
         }
 
         /// <summary>
@@ -819,13 +817,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             // With isCombined the user key is ignored, so entries of every user and group in the
             // list for this view count. Without it, only the user's own entry counts. There is no
             // inheritance from parent objects for views.
-            var result = userAccesses.Where(a => (a.Type == ObjectType.TMF_VIEW) && (a.ObjectKey == key) && ((isCombined == false && a.UserKey == userKey) || (isCombined))).ToList();
-            if (result != null)
-            {
-                return result;
-            }
-
-            return null;
+            return userAccesses.Where(a => (a.Type == ObjectType.TMF_VIEW) && (a.ObjectKey == key) && ((isCombined == false && a.UserKey == userKey) || (isCombined))).ToList();
         }
 
         /// <summary>
@@ -1098,7 +1090,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                     }
                     else if (parentAccess != null)
                     {
-                        if (parentAccess.TypeCode == (long)ObjectType.MODULE_ARCHIVE_REPOSITORY)
+                        if (parentAccess.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY)
                         {
                             result = GetModulePrivilegeForRepositoryLevel(userAccesses, parentAccess, isCombined);
                         }
@@ -1129,7 +1121,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                     }
                     else if (parentAccess != null)
                     {
-                        if (parentAccess.TypeCode == (long)ObjectType.MODULE_ARCHIVE_REPOSITORY)
+                        if (parentAccess.Type == ObjectType.MODULE_ARCHIVE_REPOSITORY)
                         {
                             result = GetModulePrivilegeForRepositoryLevel(userAccesses, parentAccess, isCombined);
                         }
@@ -1287,12 +1279,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             var userAccess = userAccesses.Where(access => access.Type == moduleAccess.Type && access.ObjectKey == moduleAccess.ObjectKey && access.UserKey == moduleAccess.UserKey).FirstOrDefault();
             // With no module entry of its own, the user's module entry for all repositories stands
             // in, unless this already is the all-repositories node.
-            if (userAccess == null && moduleAccess.ObjectKey != (long)ArchiveRepository.ALL.Key)
+            if (userAccess == null && moduleAccess.ObjectKey != ArchiveRepository.ALL.Key)
             {
                 var inheritNode = new ObjectAccess()
                 {
-                    Key = (long)ArchiveRepository.ALL.Key,
-                    ObjectKey = (long)ArchiveRepository.ALL.Key,
+                    Key = ArchiveRepository.ALL.Key,
+                    ObjectKey = ArchiveRepository.ALL.Key,
                     ProductKey = 6,
                     UserKey = moduleAccess.UserKey,
                     TypeCode = (long)ObjectType.MODULE_ARCHIVE_REPOSITORY
@@ -1352,12 +1344,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             // The module entry is matched on ObjectKey, with the same all-repositories fallback as
             // at connection level.
             var userAccess = userAccesses.Where(access => access.Type == moduleAccess.Type && access.ObjectKey == moduleAccess.ObjectKey && access.UserKey == moduleAccess.UserKey).FirstOrDefault();
-            if (userAccess == null && moduleAccess.ObjectKey != (long)ArchiveRepository.ALL.Key)
+            if (userAccess == null && moduleAccess.ObjectKey != ArchiveRepository.ALL.Key)
             {
                 var inheritNode = new ObjectAccess()
                 {
-                    Key = (long)ArchiveRepository.ALL.Key,
-                    ObjectKey = (long)ArchiveRepository.ALL.Key,
+                    Key = ArchiveRepository.ALL.Key,
+                    ObjectKey = ArchiveRepository.ALL.Key,
                     ProductKey = 6,
                     UserKey = moduleAccess.UserKey,
                     TypeCode = (long)ObjectType.MODULE_ARCHIVE_REPOSITORY
@@ -1533,8 +1525,8 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                 // The node-level check walks submission, then dossier, then dossier type or
                 // connection, then repository, and finally all repositories. The first entry found
                 // decides.
-                List<ObjectAccess> itemObjecAccess = GetObjectAccessesWithoutCombiningModulePrivilege(userAccesses, moduleAccess, dossier);
-                long userPrivileges = LoadViewerAccessPrivileges(itemObjecAccess);
+                List<ObjectAccess> itemObjectAccess = GetObjectAccessesWithoutCombiningModulePrivilege(userAccesses, moduleAccess, dossier);
+                long userPrivileges = LoadViewerAccessPrivileges(itemObjectAccess);
                 Entity.Privilege privilege = GetViewerAccessPrivilege(userPrivileges, isCombined);
                 var dossierAccess = new ObjectAccess()
                 {
@@ -1680,10 +1672,9 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
         /// <returns><see cref="ObjectAccess" /></returns>
         private ObjectAccess GetModulePrivilegeUncombined(List<ObjectAccess> userAccesses, ObjectAccess moduleAccess, Dossier dossier)
         {
-            var type = moduleAccess.Type;
             ObjectAccess result = null;
 
-            switch (type)
+            switch (moduleAccess.Type)
             {
                 case ObjectType.MODULE_SUBMISSION:
                     // Submission and dossier lookups need the dossier to walk up; without one,
