@@ -125,11 +125,11 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 			TrsVwrUser user = UserGroupBusiness.SearchUser(username, domain);
 			if (user == null || !string.Equals(user.Domain, domain, StringComparison.InvariantCultureIgnoreCase))
 			{
-				throw new Entity.Exceptions.UserManagementException("User.InvalidUserInfor", "Invalid user name or password.");
+				throw new UserManagementException("User.InvalidUserInfor", "Invalid user name or password.");
 			}
 			else if (!user.IsActivated)
 			{
-				throw new Entity.Exceptions.UserManagementException("User.Deactivate", "User '" + user.FullName + "' is deactivated.");
+				throw new UserManagementException("User.Deactivate", "User '" + user.FullName + "' is deactivated.");
 			}
 			
 			if (user.UserType == UserType.Viewer)
@@ -137,13 +137,12 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 				string pwd = password;
 				if (!isEncrypt)
 				{
-					DesEncode pwdEncode = new DesEncode(password, false, user.Name);
-					pwd = pwdEncode.EncryptValue;
+					pwd = new DesEncode(password, false, user.Name).EncryptValue;
 				}
 
 				if (pwd != user.Password)
 				{
-					throw new Entity.Exceptions.UserManagementException("User.InvalidPassword", "Invalid user name or password.");
+					throw new UserManagementException("User.InvalidPassword", "Invalid user name or password.");
 				}
 
 			}
@@ -151,8 +150,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 			{
 				if (isEncrypt)
 				{
-					DesEncode pwdEncode = new DesEncode(password, true, user.Name);
-					password = pwdEncode.DecryptValue;
+					password = new DesEncode(password, true, user.Name).DecryptValue;
 				}
 
 				//check the password of window user.
@@ -168,26 +166,23 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 
 				if (!isValidLocalUser)
 				{
-					throw new Entity.Exceptions.UserManagementException("User.InvalidPassword", "Invalid user name or password.");
+					throw new UserManagementException("User.InvalidPassword", "Invalid user name or password.");
 				}
 
-				DesEncode pwdEncode2 = new DesEncode(password, false, user.Name);
-				string pwd2 = pwdEncode2.EncryptValue;
-				
 				//add the password again in case the Viewer Admin encrypts the password
 				//that means the new windows user can access to Viewer without having admin to register.
-				user.CheckPassword(pwd2);
+				user.CheckPassword(new DesEncode(password, false, user.Name).EncryptValue);
 			}
 			else
 			{
-				throw new Entity.Exceptions.UserManagementException("User.InvalidData",
+				throw new UserManagementException("User.InvalidData",
 					string.Format("Invalid data found. User type {0} is not support.", user.UserType));
 			}
 			
 			UserPrivilegesBusiness business = new UserPrivilegesBusiness(_dbAccess);
 			if (!business.HasAdminPrivilege(user.ID, 6L, true, ViewerAdminPrivileges.Login))
 			{
-				throw new VELTATIA.TRS.Viewer.UserManagement.Entity.Exceptions.UserManagementException("User.NoPermission", "The user '" + user.Name + "' is not allowed to login.");
+				throw new UserManagementException("User.NoPermission", "The user '" + user.Name + "' is not allowed to login.");
 			}
 
 			return user;
