@@ -454,7 +454,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 				userPref.Id = _dbAccess.SaveUserPreference(userPref);
 
 				//Add audit trail
-				string description = string.Format("save-user-preference");
+				string description = "save-user-preference";
 
 				string parameters = string.Format("{0},{1}",userPref.ConfigName,userPref.ConfigValue);
 
@@ -469,8 +469,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 					Parameters = parameters
 				};
 				
-				DIContainerAccess.Instance.ResolveFunc<IAuditTrailService, int>(
-					new Func<IAuditTrailService, int>(x => x.Add(audit)));
+				DIContainerAccess.Instance.ResolveFunc<IAuditTrailService, int>(x => x.Add(audit));
 			}
 			return userPrefs;
 		}

@@ -167,8 +167,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
             string pwd = new DesEncode(password, false, loggedinUserName).EncryptValue;
 
 			//Insert a new
-			UserMapping match = null;
-			match = new UserMapping();
+			UserMapping match = new UserMapping();
             match.UserKey = userKey;
 			match.Dms = dms;
 			match.Volume = volume;
@@ -248,7 +247,6 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
 
 		private DmsCredential CreateDmsCredential(List<UserMapping> userMappings, TrsVwrUser user)
 		{
-            DmsMapping dmsMapping = new DmsMapping();
             List<DmsMapping> dmsMappings = new List<DmsMapping>();
 			foreach (var userMapping in userMappings)
 			{
@@ -259,8 +257,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Logic
                 //Decrypt the password
                 string pwd = new DesEncode(userMapping.EncryptedPassword, true, loginName).DecryptValue;
 
-				dmsMapping = DmsAccessUtil.CreateDmsMapping(userMapping.Dms, userMapping.Volume, userMapping.MappedUserName, pwd, false);
-				dmsMappings.Add(dmsMapping);
+				dmsMappings.Add(DmsAccessUtil.CreateDmsMapping(userMapping.Dms, userMapping.Volume, userMapping.MappedUserName, pwd, false));
 			}
 
 			return DmsAccessUtil.CreateDmsCredentialWithCheckingCache(dmsMappings, user.Name, true);
