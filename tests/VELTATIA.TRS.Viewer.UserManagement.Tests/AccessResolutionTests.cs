@@ -9,7 +9,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 11 and 12: access resolved over entry lists through <see cref="GrantedObjectBusiness"/>.
+	/// Access and module privileges resolved over entry lists through <see cref="GrantedObjectBusiness"/>.
 	/// </summary>
 	public class AccessResolutionTests
 	{

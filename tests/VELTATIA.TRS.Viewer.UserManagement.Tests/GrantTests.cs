@@ -11,7 +11,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using static AccessResolutionTests;
 
 	/// <summary>
-	/// Jobs 10 to 12 through <see cref="GrantedObjectBusiness"/> on the database.
+	/// Granting, resolving and module-level access through <see cref="GrantedObjectBusiness"/> on the database.
 	/// </summary>
 	public class GrantTests : DatabaseTest
 	{

@@ -8,7 +8,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 5 and 7 through <see cref="UserAuthenticateBusiness"/> and <see cref="UserPrivilegesBusiness"/>.
+	/// Login of a viewer user and admin privileges through <see cref="UserAuthenticateBusiness"/> and <see cref="UserPrivilegesBusiness"/>.
 	/// </summary>
 	public class LoginAndPrivilegeTests : DatabaseTest
 	{

@@ -10,7 +10,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 1 to 4 through <see cref="UserGroupBusiness"/>.
+	/// Users, groups, membership, activity and preferences through <see cref="UserGroupBusiness"/>.
 	/// </summary>
 	public class UserGroupTests : DatabaseTest
 	{

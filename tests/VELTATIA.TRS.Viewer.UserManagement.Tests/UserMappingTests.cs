@@ -12,7 +12,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	using Xunit;
 
 	/// <summary>
-	/// Jobs 8 and 9 through <see cref="UserMappingControlBusiness"/>.
+	/// DMS user mappings and credentials through <see cref="UserMappingControlBusiness"/>.
 	/// </summary>
 	public class UserMappingTests : DatabaseTest
 	{

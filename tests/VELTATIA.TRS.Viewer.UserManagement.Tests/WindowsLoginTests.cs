@@ -54,7 +54,7 @@ namespace VELTATIA.TRS.Viewer.UserManagement.Tests
 	}
 
 	/// <summary>
-	/// Job 6: a Windows user logs in through LDAP, against the stand-in's account localhost\winuser.
+	/// A Windows user logs in through LDAP, against the stand-in's account localhost\winuser.
 	/// </summary>
 	public class WindowsLoginTests : DatabaseTest, IClassFixture<LdapStubFixture>
 	{
